@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ShareButton : MonoBehaviour
+{
+	[SerializeField] private Image shareImage;
+	[SerializeField] private Sprite androidShareIcon;
+	[SerializeField] private Sprite iOSShareIcon;
+
+	private void Awake()
+	{
+		// Assigned once in Awake, and the same sprite is used on every platform.
+		shareImage.sprite = androidShareIcon;
+	}
+}
