@@ -1,6 +1,5 @@
 using ElvoVik.UI;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Opens each site through Application.OpenURL, which returns at once and reports no result.

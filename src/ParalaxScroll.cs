@@ -1,4 +1,3 @@
-using TMPro.Examples;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -115,6 +115,23 @@ public class ProgressManager : MonoBehaviour
         Initialized = progressIcons.Any(icon => icon.IsActive);
     }
 
+    /// <summary>
+    /// The server's unlock flags, one 0/1 per ChickenType by its number: "1,0,1".
+    /// </summary>
+    public void ParseDLCUnlocksCSV(string unlocksCSV)
+    {
+        string[] unlockFlags = unlocksCSV.Split(',');
+        foreach (ChickenProgressIcon icon in progressIcons)
+        {
+            int index = (int)icon.ChickenType;
+            if (index < unlockFlags.Length && unlockFlags[index].Trim() == "1")
+            {
+                icon.UnlockChicken();
+                icon.UnlockDLCCode();
+            }
+        }
+    }
+
     public void CaptureChicken(ChickenProgressIcon progressIcon)
     {
         progressIcon.UnlockChicken();

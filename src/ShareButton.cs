@@ -12,4 +12,11 @@ public class ShareButton : MonoBehaviour
 		// Assigned once in Awake, and the same sprite is used on every platform.
 		shareImage.sprite = androidShareIcon;
 	}
+
+	public void Share()
+	{
+		// Nothing is shared while no photo is selected.
+		if (PhotoAlbumManager.Instance.CurrentSelectedPhoto != null)
+			ShareImage.Share(PhotoAlbumManager.Instance.CurrentSelectedPhoto.PathToPhotoFile);
+	}
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 using TMPro;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using System.Linq;
 
 public class UserDataManager : MonoBehaviour
@@ -152,6 +151,9 @@ public class UserDataManager : MonoBehaviour
 
     public void ToggleShowPassword()
     {
+        passwordInput.contentType = passwordInput.contentType == TMP_InputField.ContentType.Password
+            ? TMP_InputField.ContentType.Standard : TMP_InputField.ContentType.Password;
+        passwordInput.ForceLabelUpdate();
     }
 
 	IEnumerator RequestUserID()

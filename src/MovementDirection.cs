@@ -1,0 +1,7 @@
+public enum MovementDirection
+{
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT
+}
