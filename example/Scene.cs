@@ -171,7 +171,7 @@ public static class Scene
     }
 
     /// <summary>Adds a component and sets its serialized fields, given as name, value pairs.</summary>
-    static T Add<T>(GameObject node, params object[] fields) where T : Component, new()
+    public static T Add<T>(GameObject node, params object[] fields) where T : Component, new()
     {
         var component = node.AddComponent<T>();
         for (var i = 0; i < fields.Length; i += 2)
@@ -313,7 +313,7 @@ public static class Scene
         if (words[0] == "focus")
             Engine.Focus(words[1] == "on");
         else if (words[0] == "wait")
-            frames = (int)(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.deltaTime);
+            frames = (int)MathF.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.deltaTime);
         else
         {
             var target = Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
