@@ -21,7 +21,7 @@ public static class Scene
     static readonly List<GameObject> roots = new List<GameObject>();
     static UnityAction clickSound;
 
-    /// <summary>Builds the scene, runs its first frame, sends focus on and lets the start finish.</summary>
+    /// <summary>Builds the scene, runs its first frame (the loading screen shows) and sends focus on.</summary>
     public static void Start()
     {
         Engine.Reset();
@@ -29,7 +29,6 @@ public static class Scene
         Build();
         Run(1);
         Engine.Focus(true);
-        Run(10);
     }
 
     /// <summary>Runs frames; a WWW request on its way is let finish before the next frame.</summary>

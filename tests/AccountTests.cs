@@ -75,7 +75,7 @@ public class AccountTests : SceneTest
     {
         var name = SignUp();
         Do("click WhiteChicken", "focus off");
-        Scene.Start();
+        Restart();
         Assert.False(Shown("NameInput") || Shown("PasswordInput") || Shown("RulesToggle"));
         Assert.False(Shown("WhiteIconLock"));
         Do("click PlayButton");

@@ -43,8 +43,7 @@ public class PhotoTests : SceneTest
         Assert.Null(Scene.Find("Selected#2"));
         Do("click AlbumPhoto#2");
         Assert.Null(Scene.Find("Selected"));
-        Scene.Start();
-        Do("wait 0.1");
+        Restart();
         Assert.NotNull(Scene.Find("AlbumPhoto#2"));
         Assert.Equal(Screen.height, Get<RawImage>("PreviewImage").texture.height);
     }

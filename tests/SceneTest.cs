@@ -22,7 +22,14 @@ public abstract class SceneTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         Console.SetOut(output);
+        Restart();
+    }
+
+    /// <summary>Starts the app and lets its start finish.</summary>
+    protected static void Restart()
+    {
         Scene.Start();
+        Scene.Run(10);
     }
 
     protected static void Do(params string[] commands)
