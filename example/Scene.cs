@@ -61,10 +61,11 @@ public static class Scene
         var logo = Img("Logo", signup, "Logo");
         Add<JuicyGraphic>(logo.gameObject, "wobble", true, "targetRectTransform", logo.transform,
             "xAxisWobble", Curve(0f, 0f, 1f, 20f), "yAxisWobble", Curve(0f, 0f));
+        var password = Input("PasswordInput", signup);
+        password.contentType = TMP_InputField.ContentType.Password;
         var users = Add<UserDataManager>(Node("UserDataManager", app), "errorText", Text("ErrorText", signup),
             "nameInput", Input("NameInput", signup), "emailInput", Input("EmailInput", signup),
-            "passwordInput", Input("PasswordInput", signup), "rulesAgreeToggle", Node("RulesToggle", signup).AddComponent<Toggle>());
-        Find("PasswordInput").GetComponent<TMP_InputField>().contentType = TMP_InputField.ContentType.Password;
+            "passwordInput", password, "rulesAgreeToggle", Node("RulesToggle", signup).AddComponent<Toggle>());
         Button("ShowPasswordButton", signup, users.ToggleShowPassword);
         Button("TermsButton", signup, users.OpenLegalTermsAndConditions);
         Button("PlayButton", signup, users.PlayNow);
@@ -121,9 +122,10 @@ public static class Scene
 
         var respawn = Node("Respawn", gallery);
         var respawnFrame = Node("RespawnFrame", respawn);
-        var respawnRing = Add<RespawnRing>(respawn, "countDownRing", Img("RespawnRing", respawnFrame, "Ring"), "countDownText", Text("RespawnText", respawnFrame),
+        var countDownRing = Img("RespawnRing", respawnFrame, "Ring");
+        countDownRing.type = Image.Type.Filled;
+        var respawnRing = Add<RespawnRing>(respawn, "countDownRing", countDownRing, "countDownText", Text("RespawnText", respawnFrame),
             "respawnDuration", 3f);
-        Find("RespawnRing").GetComponent<Image>().type = Image.Type.Filled;
         Button("RespawnButton", gallery, respawnRing.RestartAndShow);
 
         // Photo booth and album
@@ -148,8 +150,9 @@ public static class Scene
         var albumBar = Node("AlbumScrollbar", gallery).AddComponent<Scrollbar>();
         var albumGrid = Node("AlbumGrid", gallery).AddComponent<GridLayoutGroup>();
         var prefab = Node("AlbumPhoto", Node("Prefabs", null, false));
-        Add<AlbumPhoto>(prefab, "rawImage", prefab.AddComponent<RawImage>(), "selectionObjects", new[] { Img("Selected", prefab, "Selected").gameObject });
-        Find("Selected", prefab.transform).SetActive(false);
+        var selected = Img("Selected", prefab, "Selected").gameObject;
+        selected.SetActive(false);
+        Add<AlbumPhoto>(prefab, "rawImage", prefab.AddComponent<RawImage>(), "selectionObjects", new[] { selected });
         Add<PhotoAlbumManager>(albumManager, "albumPhotoPrefab", prefab.GetComponent<AlbumPhoto>(), "albumGrid", albumGrid.transform,
             "albumScrollSnap", ScrollView("Album", gallery, albumBar, albumGrid, ScreenManager.CanvasScene.SIGNUP, false));
 
@@ -288,13 +291,13 @@ public static class Scene
         new[] { node.gameObject }.Concat(Enumerable.Range(0, node.childCount).SelectMany(i => Tree(node.GetChild(i))));
 
     /// <summary>The active object of that name; "name#2" is the second of them.</summary>
-    public static GameObject Find(string spec, Transform under = null)
+    public static GameObject Find(string spec)
     {
         var hash = spec.LastIndexOf('#');
         var index = hash < 0 ? 1 : int.Parse(spec.Substring(hash + 1));
         var name = hash < 0 ? spec : spec.Substring(0, hash);
-        var nodes = under == null ? roots.Where(root => root != null).SelectMany(root => Tree(root.transform)) : Tree(under);
-        return nodes.Where(node => node.name == name && (under != null || node.activeInHierarchy)).Skip(index - 1).FirstOrDefault();
+        return roots.Where(root => root != null).SelectMany(root => Tree(root.transform))
+            .Where(node => node.name == name && node.activeInHierarchy).Skip(index - 1).FirstOrDefault();
     }
 
     /// <summary>Carries out one user command, then runs a few frames (or the frames of "wait SECONDS").</summary>
