@@ -262,7 +262,7 @@ public class UserDataManager : MonoBehaviour
     {
         string userUnlocksRequestURL = string.Format("https://www.game-host.example/"
 			+ "chicken-chase/update-user.php?name={0}&password={1}",
-			CurrentUserName, tempServerEncryptedPassword);
+			System.Uri.EscapeDataString(CurrentUserName), tempServerEncryptedPassword);
 
         using(WWW unlocksWWW = new WWW(userUnlocksRequestURL))
         {

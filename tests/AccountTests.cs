@@ -25,6 +25,14 @@ public class AccountTests : SceneTest
     }
 
     [Fact]
+    public void NameWithAnAmpersandSignsUp()
+    {
+        Do("type NameInput tom&jerry", "type EmailInput tom@example.com", "type PasswordInput secret1",
+            "toggle RulesToggle", "click PlayButton");
+        Assert.StartsWith("[GalleryCanvas]", Scene.Show());
+    }
+
+    [Fact]
     public void EachFormErrorIsShownUntilTheFormIsComplete()
     {
         Do("click PlayButton");
