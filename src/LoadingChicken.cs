@@ -6,7 +6,7 @@ using ElvoVik.UI;
 
 /// <summary>
 /// Fills the image with FractionComplete, which other code raises while Show's coroutine copies it
-/// to the fill each frame. Reaching 1 hides the canvas and resets the fill to 0.
+/// to the fill each frame. Reaching or passing 1 hides the canvas and resets the fill to 0.
 /// </summary>
 public class LoadingChicken : MonoBehaviour
 {
@@ -43,7 +43,7 @@ public class LoadingChicken : MonoBehaviour
         FractionComplete = 0.15f;
         loadingCanvas.enabled = true;
 
-        while(FractionComplete <= 1f)
+        while(true)
         {
             chickenImage.fillAmount = FractionComplete;
 

@@ -18,6 +18,11 @@ public class ScreenTests : SceneTest
         ScreenManager.Instance.FractionLoadedVisual = 1f;
         Scene.Run(1);
         Assert.StartsWith("[SignupCanvas]", Scene.Show());
+        ScreenManager.Instance.ShowLoadingScreen();
+        ScreenManager.Instance.FractionLoadedVisual = 1.2f;
+        Scene.Run(2);
+        Assert.StartsWith("[SignupCanvas]", Scene.Show());
+        Assert.Equal(0f, ScreenManager.Instance.FractionLoadedVisual);
         ScreenManager.Instance.SetScene(ScreenManager.CanvasScene.GALLERY);
         Assert.StartsWith("[GalleryCanvas]", Scene.Show());
         Assert.DoesNotContain("[SignupCanvas]", Scene.Show());
