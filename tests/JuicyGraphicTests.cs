@@ -36,12 +36,18 @@ public class JuicyGraphicTests : SceneTest
         Assert.False(Get<JuicyGraphic>("Flash").IsPlaying);
     }
 
-    [Fact]
-    public void ColorWrapModesFoldTimeEachTheirWay()
+    static Gradient BlackToWhite()
     {
         var gradient = new Gradient();
         gradient.SetKeys(new[] { new GradientColorKey(new Color(0f, 0f, 0f), 0f), new GradientColorKey(Color.white, 1f) },
             new[] { new GradientAlphaKey(1f, 0f) });
+        return gradient;
+    }
+
+    [Fact]
+    public void ColorWrapModesFoldTimeEachTheirWay()
+    {
+        var gradient = BlackToWhite();
         foreach (var (mode, red) in new[] { (WrapMode.PingPong, 0.5f), (WrapMode.Loop, 0.5f), (WrapMode.ClampForever, 1f), (WrapMode.Once, 0f) })
         {
             var image = new GameObject("Image").AddComponent<Image>();
@@ -64,5 +70,25 @@ public class JuicyGraphicTests : SceneTest
         juice.Play(true);
         Do("wait 2");
         Assert.Equal((2, 2), (begun, completed));
+    }
+
+    [Fact]
+    public void WrappingEffectsFireTheirEventsEachPassAtAnySpeed()
+    {
+        int begun = 0, completed = 0;
+        var juice = Juice("scale", true, "targetRectTransform", new GameObject("Target").transform, "scaleSpeed", 0.8f,
+            "xAxisScale", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+        juice.OnScaleBegin.AddListener(() => begun++);
+        juice.OnScaleComplete.AddListener(() => completed++);
+        Do("wait 3");
+        Assert.Equal((2, 1), (begun, completed));
+        foreach (var (mode, passes) in new[] { (WrapMode.Loop, 2), (WrapMode.Once, 1) })
+        {
+            int colorCompleted = 0;
+            Juice("changeColor", true, "targetImage", new GameObject("Image").AddComponent<Image>(), "colorGradient", BlackToWhite(),
+                "colorWrapMode", mode, "colorSpeed", 0.8f).OnChangeColorComplete.AddListener(() => colorCompleted++);
+            Do("wait 3");
+            Assert.Equal(passes, colorCompleted);
+        }
     }
 }

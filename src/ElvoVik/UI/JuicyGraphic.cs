@@ -238,9 +238,10 @@ namespace ElvoVik.UI
         }
 
         /// <summary>
-        /// A begin event fires when a curve's current value exactly equals its value at time 0. Its
-        /// flag clears once the value moves away, so looping effects fire again each cycle. Only
-        /// the x wobble, width and x scale curves are tested.
+        /// A begin event fires when a curve's current value exactly equals its value at time 0, or
+        /// when a wrapping effect has just passed its start (see JustPassed). Its flag clears once
+        /// the value moves away, so looping effects fire again each cycle. Only the x wobble, width
+        /// and x scale curves are tested.
         /// </summary>
         private bool CheckAnimationBegun()
         {
@@ -252,7 +253,7 @@ namespace ElvoVik.UI
 
             if (wobble)
             {
-                wobbleOriginCheck = xAxisWobble.Evaluate(wobbleTime) == xAxisWobble.Evaluate(0f);
+                wobbleOriginCheck = xAxisWobble.Evaluate(wobbleTime) == xAxisWobble.Evaluate(0f) || JustPassed(wobbleTime, 0f, wobbleSpeed, wobbleWrapMode);
                 if (!wobbleBeginFired && OnWobbleBegin != null && wobbleOriginCheck)
                 {
                     OnWobbleBegin.Invoke();
@@ -265,7 +266,7 @@ namespace ElvoVik.UI
 
             if (resize)
             {
-                resizeOriginCheck = resizeWidthCurve.Evaluate(resizeTime) == resizeWidthCurve.Evaluate(0f);
+                resizeOriginCheck = resizeWidthCurve.Evaluate(resizeTime) == resizeWidthCurve.Evaluate(0f) || JustPassed(resizeTime, 0f, resizeSpeed, resizeWrapMode);
                 if (!resizeBeginFired && OnResizeBegin != null && resizeOriginCheck)
                 {
                     OnResizeBegin.Invoke();
@@ -277,7 +278,7 @@ namespace ElvoVik.UI
             }
             if (scale)
             {
-                scaleOriginCheck = xAxisScale.Evaluate(scaleTime) == xAxisScale.Evaluate(0f);
+                scaleOriginCheck = xAxisScale.Evaluate(scaleTime) == xAxisScale.Evaluate(0f) || JustPassed(scaleTime, 0f, scaleSpeed, scaleWrapMode);
                 if (!scaleBeginFired && OnScaleBegin != null && scaleOriginCheck)
                 {
                     OnScaleBegin.Invoke();
@@ -290,7 +291,7 @@ namespace ElvoVik.UI
 
             if (changeColor)
             {
-                colorOriginCheck = colorGradient.Evaluate(FixupColorTime()) == colorGradient.Evaluate(0f);
+                colorOriginCheck = colorGradient.Evaluate(FixupColorTime()) == colorGradient.Evaluate(0f) || JustPassed(colorTime, 0f, colorSpeed, colorWrapMode);
                 if (!changeColorBeginFired && OnChangeColorBegin != null && colorOriginCheck)
                 {
                     OnChangeColorBegin.Invoke();
@@ -305,13 +306,15 @@ namespace ElvoVik.UI
         }
 
         /// <summary>
-        /// Same pattern as the begin check, but compared against each curve's value at time 1.
+        /// Same pattern as the begin check, but compared against each curve's value at time 1. A
+        /// Once color run also counts as complete from the frame it finishes, as its time is then
+        /// back at 0.
         /// </summary>
         private void CheckAnimationComplete()
         {
             if (wobble)
             {
-                var check = xAxisWobble.Evaluate(wobbleTime) == xAxisWobble.Evaluate(1f);
+                var check = xAxisWobble.Evaluate(wobbleTime) == xAxisWobble.Evaluate(1f) || JustPassed(wobbleTime, 1f, wobbleSpeed, wobbleWrapMode);
                 if (!wobbleCompleteFired && OnWobbleComplete != null && check)
                 {
                     OnWobbleComplete.Invoke();
@@ -323,7 +326,7 @@ namespace ElvoVik.UI
 
             if (resize)
             {
-                var check = resizeWidthCurve.Evaluate(resizeTime) == resizeWidthCurve.Evaluate(1f);
+                var check = resizeWidthCurve.Evaluate(resizeTime) == resizeWidthCurve.Evaluate(1f) || JustPassed(resizeTime, 1f, resizeSpeed, resizeWrapMode);
                 if (!resizeCompleteFired && OnResizeComplete != null && check)
                 {
                     OnResizeComplete.Invoke();
@@ -335,7 +338,7 @@ namespace ElvoVik.UI
 
             if (scale)
             {
-                var check = xAxisScale.Evaluate(scaleTime) == xAxisScale.Evaluate(1f);
+                var check = xAxisScale.Evaluate(scaleTime) == xAxisScale.Evaluate(1f) || JustPassed(scaleTime, 1f, scaleSpeed, scaleWrapMode);
                 if (!scaleCompleteFired && OnScaleComplete != null && check)
                 {
                     OnScaleComplete.Invoke();
@@ -347,7 +350,8 @@ namespace ElvoVik.UI
 
             if (changeColor)
             {
-                var check = colorGradient.Evaluate(FixupColorTime()) == colorGradient.Evaluate(1f);
+                var check = colorGradient.Evaluate(FixupColorTime()) == colorGradient.Evaluate(1f) || JustPassed(colorTime, 1f, colorSpeed, colorWrapMode)
+                    || (colorWrapMode == WrapMode.Once && colorDone);
                 if (!changeColorCompleteFired && OnChangeColorComplete != null && check)
                 {
                     OnChangeColorComplete.Invoke();
@@ -356,6 +360,19 @@ namespace ElvoVik.UI
                 else if (changeColorCompleteFired && !check)
                     changeColorCompleteFired = false;
             }
+        }
+
+        /// <summary>
+        /// Frame steps seldom land exactly on the time where a wrapping effect passes its start (0)
+        /// or its end (1), so the first frame past that time counts as at it: every other whole
+        /// time under PingPong, every whole time under Loop (where Loop color, reset to 0 on
+        /// passing 1, is just past both).
+        /// </summary>
+        private static bool JustPassed(float time, float point, float speed, WrapMode wrapMode)
+        {
+            if (wrapMode != WrapMode.PingPong && wrapMode != WrapMode.Loop)
+                return false;
+            return Mathf.Repeat(time - point, wrapMode == WrapMode.PingPong ? 2f : 1f) < speed * Time.deltaTime;
         }
     }
 }
