@@ -172,6 +172,7 @@ public class UserDataManager : MonoBehaviour
         //do an insert, then grab the id and password to save to the user state
 		using(WWW registerCheckWWW = new WWW(registrationCheckURL))
         {
+            float lastProgress = 0f;
             while(!registerCheckWWW.isDone)
             {
                 if(!string.IsNullOrEmpty(registerCheckWWW.error))
@@ -180,7 +181,8 @@ public class UserDataManager : MonoBehaviour
                     yield break;
                 }
 
-                ScreenManager.Instance.FractionLoadedVisual += 0.33f * registerCheckWWW.progress;
+                ScreenManager.Instance.FractionLoadedVisual += 0.33f * (registerCheckWWW.progress - lastProgress);
+                lastProgress = registerCheckWWW.progress;
                 yield return null;
             }
 
@@ -225,6 +227,7 @@ public class UserDataManager : MonoBehaviour
 			System.Uri.EscapeDataString(currentUserName), System.Uri.EscapeDataString(currentUserEmail), tempServerEncryptedPassword);
         using(WWW confirmationWWW = new WWW(confirmationURL))
         {
+            float lastProgress = 0f;
             while(!confirmationWWW.isDone)
             {
                 if(!string.IsNullOrEmpty(confirmationWWW.error))
@@ -233,7 +236,8 @@ public class UserDataManager : MonoBehaviour
                     yield break;
                 }
 
-                ScreenManager.Instance.FractionLoadedVisual += 0.12f * confirmationWWW.progress;
+                ScreenManager.Instance.FractionLoadedVisual += 0.12f * (confirmationWWW.progress - lastProgress);
+                lastProgress = confirmationWWW.progress;
                 yield return null;
             }
 
@@ -266,6 +270,7 @@ public class UserDataManager : MonoBehaviour
 
         using(WWW unlocksWWW = new WWW(userUnlocksRequestURL))
         {
+            float lastProgress = 0f;
             while(!unlocksWWW.isDone)
             {
                 if(!string.IsNullOrEmpty(unlocksWWW.error))
@@ -274,7 +279,8 @@ public class UserDataManager : MonoBehaviour
                     yield break;
                 }
 
-                ScreenManager.Instance.FractionLoadedVisual += 0.25f * unlocksWWW.progress;
+                ScreenManager.Instance.FractionLoadedVisual += 0.25f * (unlocksWWW.progress - lastProgress);
+                lastProgress = unlocksWWW.progress;
                 yield return null;
             }
 
@@ -320,6 +326,7 @@ public class UserDataManager : MonoBehaviour
 
         using(WWW chickenWWW = new WWW(chickenDataRequestURL))
         {
+            float lastProgress = 0f;
             while(!chickenWWW.isDone)
             {
                 if(!string.IsNullOrEmpty(chickenWWW.error))
@@ -328,7 +335,8 @@ public class UserDataManager : MonoBehaviour
                     yield break;
                 }
 
-                ScreenManager.Instance.FractionLoadedVisual += 0.25f * chickenWWW.progress;
+                ScreenManager.Instance.FractionLoadedVisual += 0.25f * (chickenWWW.progress - lastProgress);
+                lastProgress = chickenWWW.progress;
                 yield return null;
             }
 
