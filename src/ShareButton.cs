@@ -9,8 +9,12 @@ public class ShareButton : MonoBehaviour
 
 	private void Awake()
 	{
-		// Assigned once in Awake, and the same sprite is used on every platform.
+		// Assigned once in Awake: the iOS icon on iOS, the Android icon elsewhere.
+#if UNITY_IOS
+		shareImage.sprite = iOSShareIcon;
+#else
 		shareImage.sprite = androidShareIcon;
+#endif
 	}
 
 	public void Share()
