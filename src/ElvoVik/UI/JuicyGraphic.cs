@@ -163,7 +163,7 @@ namespace ElvoVik.UI
 
             // Runs before the times advance, so it tests the value shown since last frame. It
             // returns true if any begin event fired.
-            var distCheck = CheckAnimationBegun();
+            var anyBegun = CheckAnimationBegun();
 
             if (wobble)
             {
@@ -190,13 +190,11 @@ namespace ElvoVik.UI
             if (changeColor)
             {
                 colorTime += colorSpeed * Time.deltaTime;
-                var computedTime = FixupColorTime();
-
-                targetImage.color = colorGradient.Evaluate(computedTime);
+                targetImage.color = colorGradient.Evaluate(FixupColorTime());
             }
 
             // In a frame where any begin event fired, completion is not checked.
-            if (!distCheck)
+            if (!anyBegun)
                 CheckAnimationComplete();
 		}
 
