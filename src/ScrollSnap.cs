@@ -110,9 +110,9 @@ public class ScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
             var lerpStep = 0.01f;
             while (currentLerp <= 1f)
             {
-                var index = Mathf.Round(currentLerp * (columns - 1)) / (columns - 1);
-                if (!snapValues.Contains(index))
-                    snapValues.Add(index);
+                var snapValue = Mathf.Round(currentLerp * (columns - 1)) / (columns - 1);
+                if (!snapValues.Contains(snapValue))
+                    snapValues.Add(snapValue);
                 currentLerp += lerpStep;
             }
 
@@ -230,7 +230,7 @@ public class ScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDr
                 if (!gridLayoutGroup.transform.GetChild(i).gameObject.activeSelf)
                     --total;
             }
-            return Mathf.CeilToInt((float)total / (float)gridLayoutGroup.constraintCount);
+            return Mathf.CeilToInt((float)total / gridLayoutGroup.constraintCount);
         }
     }
 }
